@@ -101,12 +101,12 @@ namespace Brew
         {
             // The fermenter turns beer base into carbonated beer, which is registered later in
             // AddClonedItems by the same name.
-            var mbshipToCarbon = new FermenterConversionConfig
+            var beerBaseToCarbon = new FermenterConversionConfig
             {
                 FromItem = "item_meadbasebeer",
                 ToItem = "item_carbon_beer",
             };
-            ItemManager.Instance.AddItemConversion(new CustomItemConversion(mbshipToCarbon));
+            ItemManager.Instance.AddItemConversion(new CustomItemConversion(beerBaseToCarbon));
 
         }
 
