@@ -118,9 +118,9 @@ namespace Brew
         {
             // The bundle from Awake was already unloaded, so it is loaded again here and unloaded
             // after cloning.
-            AssetBundle fernAssetBundle = Jotunn.Utils.AssetUtils.LoadAssetBundleFromResources("brew");
+            AssetBundle brewAssetBundle = Jotunn.Utils.AssetUtils.LoadAssetBundleFromResources("brew");
 
-            if (fernAssetBundle == null)
+            if (brewAssetBundle == null)
             {
                 MonoBehaviour.print("Error loading assetbundle brew");
                 return;
@@ -144,7 +144,7 @@ namespace Brew
                 PrefabManager.Instance.GetPrefab("Lox").GetComponent<MonsterAI>().m_consumeItems.Add(PrefabManager.Instance.GetPrefab("item_hops").GetComponent<ItemDrop>());
 
 
-                GameObject CarbonBeerItem = fernAssetBundle.LoadAsset<GameObject>("beertmp");
+                GameObject CarbonBeerItem = brewAssetBundle.LoadAsset<GameObject>("beertmp");
                 
 
                 // Clones the vanilla tasty mead so the carbonated beer keeps its mesh and
@@ -179,7 +179,7 @@ namespace Brew
             }
             finally
             {
-                fernAssetBundle.Unload(false);
+                brewAssetBundle.Unload(false);
             }
 
             // Don't run this again
