@@ -8,13 +8,13 @@ namespace Brew {
         public void Awake() {
             ZNetView zNetView = GetComponent<ZNetView>();
             if (zNetView == null) return;
-            ZDO zDo = zNetView.GetZDO();
-            if (zDo == null) {
+            ZDO zdo = zNetView.GetZDO();
+            if (zdo == null) {
                 return;
             }
             // A pickedTime of zero means no pick was ever recorded, which is true only for a fresh
             // spawn.
-            if (zDo.GetLong(ZDOVars.s_pickedTime) == 0) {
+            if (zdo.GetLong(ZDOVars.s_pickedTime) == 0) {
                 Pickable pickable = GetComponent<Pickable>();
                 if (pickable != null) {
                     pickable.SetPicked(true);
